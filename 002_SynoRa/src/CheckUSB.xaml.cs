@@ -31,7 +31,7 @@ public partial class CheckUSB : Window
         SetupTimer();
         Title = mSetUp.TITLE[mLangID];
 
-        string strmsg =  MainWindow.GetMsgStr(mSetUp.MSG1[mLangID]);
+        string strmsg =  Constants.GetMsgStr(mSetUp.MSG1[mLangID]);
         MsgLabel.Content = strmsg;
     }
 

@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace SynoRa
+{
+    public partial class App : Application
+    {
+    }
+}
