@@ -299,11 +299,9 @@ namespace DS10
         private void setOven(int index, string column, string data)
         {
             DataTable table = mDataSet.Tables[OVEN_TBL];
-            if (table.Select("Index = " + index).Length < 1)
-            {
-                table.Rows.Add(index);
-            }
-            setColumn(OVEN_TBL, "Index = " + index, column, data);
+            DataRow[] rows = table.Select("Index = " + index);
+            DataRow row = (0 < rows.Length) ? rows[0] : table.Rows.Add(index);
+            row[column] = data;
         }
         public void setTempFormOvenSetTbl_WhereIndex(int index, string data)
         {
@@ -425,10 +423,12 @@ namespace DS10
             }
             foreach (DataRow row in analyzeTbl.Rows)
             {
-                string filter = "Index = " + row["Index"];
-                setColumn(ANALYZE_TBL_DS10M, filter, "Value", row["Value"].ToString());
-                setColumn(ANALYZE_TBL_DS10M, filter, "Range", row["Range"].ToString());
-                setColumn(ANALYZE_TBL_DS10M, filter, "RangeType", row["RangeType"].ToString());
+                foreach (DataRow podRow in mDataSet.Tables[ANALYZE_TBL_DS10M].Select("Index = " + row["Index"]))
+                {
+                    podRow["Value"] = row["Value"];
+                    podRow["Range"] = row["Range"];
+                    podRow["RangeType"] = row["RangeType"];
+                }
             }
             return true;
         }

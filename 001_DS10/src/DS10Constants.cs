@@ -1,5 +1,3 @@
-using System;
-
 namespace DS10
 {
     public static class DS10Constants
@@ -33,12 +31,8 @@ namespace DS10
 
         public static double getStringToDouble(string str)
         {
-            double val = 0;
-            if (string.IsNullOrEmpty(str) || !double.TryParse(str, out val))
-            {
-                return 0;
-            }
-            return val;
+            double val;
+            return double.TryParse(str, out val) ? val : 0;
         }
 
         //10倍値で格納された値を判定用の表示単位に変換
