@@ -411,7 +411,7 @@ namespace DS10
                         bRet = IsJudgement(pod_no, nos[i], mItem[pod_index, i]);
                     }
                 }
-                else if ((int)ITEM_NO.Y_SPEED <= nos[i] && nos[i] < (int)ITEM_NO.Y_SOLDER_LENGTH)
+                else if ((int)ITEM_NO.X_SPEED <= nos[i] && nos[i] < (int)ITEM_NO.X_SOLDER_LENGTH)
                 {
                     bRet = IsJudgement(pod_no, nos[i], DS10Constants.ChangeJudgeValueXYSpeedAxis(mItem[pod_index, i]));
                 }
