@@ -156,18 +156,17 @@ namespace DS10
                 return false;
             }
 
-            string[] strArray = new string[LIST_ITEM_NO];
-            strArray = strLine.Split(DS10Constants.DELIMITER);
+            string[] strArray = strLine.Split(DS10Constants.DELIMITER);
 
             if (2 < strArray.Length)
             {
-                double val2 = 0;
-                string str2 = strArray[1];
-                if (0 < str2.Length)
+                double dipTime = 0;
+                string strDipTime = strArray[JUDGE_DIP_TIME_INDEX];
+                if (0 < strDipTime.Length)
                 {
-                    val2 = DS10Constants.getStringToDouble(str2);
+                    dipTime = DS10Constants.getStringToDouble(strDipTime);
                 }
-                strArray[1] = string.Format("{0}", val2 * 10);
+                strArray[JUDGE_DIP_TIME_INDEX] = string.Format("{0}", dipTime * 10);
 
             }
 
