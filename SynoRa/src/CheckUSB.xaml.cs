@@ -19,7 +19,7 @@ public partial class CheckUSB : Window
     private const string MACHINE_ID = "USB\\VID_0D20&PID_0100";
     private const string MACHINE_ID_REMOVE1_VISTA = "USB\\VID_0D20&PID_0100&REV_0100";
 
-    private System.Windows.Threading.DispatcherTimer _timer;
+    private DispatcherTimer _timer;
 
     public CheckUSB(Ixmetor_Setup setUp,int langID)
     {
@@ -31,8 +31,7 @@ public partial class CheckUSB : Window
         SetupTimer();
         Title = mSetUp.TITLE[mLangID];
 
-        string strmsg =  Constants.GetMsgStr(mSetUp.MSG1[mLangID]);
-        MsgLabel.Content = strmsg;
+        MsgLabel.Content = Constants.GetMsgStr(mSetUp.MSG1[mLangID]);
     }
 
     private void OnCanceClick(object sender, EventArgs e)
@@ -53,9 +52,7 @@ public partial class CheckUSB : Window
 
         CountProgress.Value =     mTimerCount;
 
-        bool ret = CheckUSBDriver();
-
-        if (ret == true)
+        if (CheckUSBDriver())
         {
             _timer.Stop();
             MsgLabel.Content = mSetUp.MSG2[mLangID];
@@ -85,13 +82,12 @@ public partial class CheckUSB : Window
 
     private bool CheckUSBDriver()
     {
-        bool ret = MainWindow.deviceIDCheck(MACHINE_ID);
-        return ret;
+        return MainWindow.deviceIDCheck(MACHINE_ID);
     }
 
     private void SetupTimer()
     {
-	    _timer = new System.Windows.Threading.DispatcherTimer();
+	    _timer = new DispatcherTimer();
 	    _timer.Interval = new TimeSpan( 0, 0, 1 );
 	    _timer.Tick += new EventHandler( MyTimerMethod );
         _timer.Start();
